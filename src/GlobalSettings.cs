@@ -1,3 +1,7 @@
+// Sayfaların "local" öneki hem VitalFlow.Views türlerini hem GlobalSettings renklerini bu adresle bulur
+[assembly: XmlnsDefinition("http://vitalflow/views", "VitalFlow.Views")]
+[assembly: XmlnsDefinition("http://vitalflow/views", "VitalFlow")]
+
 namespace VitalFlow
 {
     public static class GlobalSettings

@@ -44,14 +44,14 @@ namespace VitalFlow.Views
                 MainThread.BeginInvokeOnMainThread(async () =>
                 {
                     bool isAcknowledged = false;
-                    // DisplayAlert with a null cancel button returns true once the only button is
-                    // pressed, so the loop normally runs once; it re-shows the alert only if a
-                    // false result comes back.
+                    // The one-button alert (MAUI refuses a null cancel button) returns once its only
+                    // button is pressed, so the loop runs once.
                     while (!isAcknowledged)
                     {
-                        isAcknowledged = await DisplayAlert("⏰ ALARM ÇALIYOR!", 
+                        await DisplayAlert("⏰ ALARM ÇALIYOR!", 
                             $"Not: {e.Request.Description}\n\nSusturmak için butona basın.", 
-                            "ALARMI DURDUR", null);
+                            "ALARMI DURDUR");
+                        isAcknowledged = true;
                     }
                 });
             }

@@ -34,10 +34,11 @@ public partial class TaskDetailPage : ContentPage
     private async void OnCompleteClicked(object sender, EventArgs e)
     {
         // The form values are copied onto the task before the save, so the stored record holds
-        // what the nurse typed, marked Completed with the local time.
+        // what the nurse typed, marked "Tamamlandı" (the status every reader counts) with the local
+        // time.
         _task.MedicalValue = MedicalValueEntry.Text;
         _task.Note = NoteEditor.Text;
-        _task.Status = "Completed";
+        _task.Status = "Tamamlandı";
         _task.CompletedTime = DateTime.Now;
 
         // 1. Veritabanına kaydet
