@@ -57,8 +57,6 @@ public sealed class Phone
         return new Phone(dataFolder, input, output);
     }
 
-    public Page CurrentPage => _shell.CurrentPage;
-
     /// <summary>
     /// Runs one command: tap N, type N text, pick N item, time N HH:mm, back. False on quit.
     /// </summary>
@@ -88,7 +86,7 @@ public sealed class Phone
     public string Screen()
     {
         _targets.Clear();
-        var page = CurrentPage;
+        var page = _shell.CurrentPage;
         var text = new StringBuilder();
         _ui.Run(() =>
         {
