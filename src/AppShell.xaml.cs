@@ -36,7 +36,7 @@ namespace VitalFlow
         /// calls; callers must check the version first, as the caller above does.
         /// </summary>
         [System.Runtime.Versioning.SupportedOSPlatform("android31.0")]
-        private static async Task CheckExactAlarmPermission()
+        private async Task CheckExactAlarmPermission()
         {
             // A second version check at runtime, in case the method is ever called without the
             // guard.
@@ -53,9 +53,9 @@ namespace VitalFlow
                 // Main Thread'de gösterim ekleyelim
                 await MainThread.InvokeOnMainThreadAsync(async () =>
                 {
-                    // The shell may not be ready yet when this runs during startup, because the
-                    // prompt is reached from the shell constructor.
-                    if (await Shell.Current.DisplayAlert("İzin Gerekli", "Bildirimlerin tam zamanında gelmesi için alarm izni vermelisiniz.", "Ayarlara Git", "İptal"))
+                    // The prompt can be reached from the shell constructor, before Shell.Current is
+                    // set, so the shell's own alert is used; it waits until the shell is shown.
+                    if (await DisplayAlert("İzin Gerekli", "Bildirimlerin tam zamanında gelmesi için alarm izni vermelisiniz.", "Ayarlara Git", "İptal"))
                     {
                         using (var intent = new Android.Content.Intent(Android.Provider.Settings.ActionRequestScheduleExactAlarm))
                         {

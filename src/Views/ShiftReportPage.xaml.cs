@@ -44,7 +44,10 @@ public partial class ShiftReportPage : ContentPage
                 ShiftNotes.Add(note);
             }
         }
-        catch (Exception) { }
+        catch (Exception)
+        {
+            await DisplayAlert("Hata", "Notlar yüklenemedi.", "Tamam");
+        }
     }
 
     public async void OnSaveReportClicked(object sender, EventArgs e)

@@ -92,7 +92,10 @@ namespace VitalFlow.Views
                 
                 LoadStats();
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Hata", "Görevler yüklenemedi: " + ex.Message, "Tamam");
+            }
         }
 
         private void LoadStats()
