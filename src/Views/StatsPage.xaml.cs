@@ -43,16 +43,9 @@ namespace VitalFlow.Views
                 // Yeni alarm göster
                 MainThread.BeginInvokeOnMainThread(async () =>
                 {
-                    bool isAcknowledged = false;
-                    // The one-button alert (MAUI refuses a null cancel button) returns once its only
-                    // button is pressed, so the loop runs once.
-                    while (!isAcknowledged)
-                    {
-                        await DisplayAlert("⏰ ALARM ÇALIYOR!", 
-                            $"Not: {e.Request.Description}\n\nSusturmak için butona basın.", 
-                            "ALARMI DURDUR");
-                        isAcknowledged = true;
-                    }
+                    await DisplayAlert("⏰ ALARM ÇALIYOR!", 
+                        $"Not: {e.Request.Description}\n\nSusturmak için butona basın.", 
+                        "ALARMI DURDUR");
                 });
             }
         }
