@@ -51,7 +51,7 @@ public partial class TaskDetailPage : ContentPage
         {
             // Any exception from waking the screen is swallowed so that a failure there never
             // stops the reminder from being scheduled or the confirmation from showing.
-            VitalFlow.Platforms.Android.AndroidWakeHelper.WakeUpScreen();
+            AndroidWakeHelper.WakeUpScreen();
         }
         catch (Exception)
         {
